@@ -1,0 +1,18 @@
+// Stand-in for Midas.IAppServer, the provider interface of the desktop client's type library
+// that the client calls through COM. It holds only the members that KGnEjpla implements.
+namespace Midas
+{
+	/// <summary>
+	/// Provider interface that the desktop client calls on KGnEjpla.
+	/// </summary>
+	public interface IAppServer
+	{
+		object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData);
+		object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData);
+		object AS_DataRequest(string ProviderName, object Data);
+		object AS_GetProviderNames();
+		object AS_GetParams(string ProviderName, ref object OwnerData);
+		object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData);
+		void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData);
+	}
+}
