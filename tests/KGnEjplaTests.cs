@@ -50,6 +50,17 @@ namespace KGnEjplaBD.Tests
 			return kgnEjpla.ProgramLogin(new object[] { user, "clave" }, out dataOut, out txtError);
 		}
 
+		/// <summary>
+		/// All rows of the provider, asked for as the client does, with Params given as DBNull.
+		/// </summary>
+		object GetRecords(string providerName)
+		{
+			object parametros = DBNull.Value;
+			object ownerData = null;
+			int recsOut;
+			return kgnEjpla.AS_GetRecords(providerName, -1, out recsOut, 0, "", ref parametros, ref ownerData);
+		}
+
 		[Fact]
 		public void ProgramLogin_GivesSessionData_RefusesEmptyUser_AndReportsGoneHost()
 		{
@@ -112,10 +123,7 @@ namespace KGnEjplaBD.Tests
 		[Fact]
 		public void ServiceFault_ReachesCallerAsComException()
 		{
-			object parametros = DBNull.Value;
-			object ownerData = null;
-			int recsOut;
-			var ex = Assert.Throws<COMException>(() => kgnEjpla.AS_GetRecords("desconocido", -1, out recsOut, 0, "", ref parametros, ref ownerData));
+			var ex = Assert.Throws<COMException>(() => GetRecords("desconocido"));
 			Assert.Contains("desconocido", ex.Message);
 		}
 
@@ -130,9 +138,7 @@ namespace KGnEjplaBD.Tests
 			kgnEjpla.AS_ApplyUpdates("clientes", "fila1", 0, out errorCount, ref ownerData);
 
 			Restart();
-			object parametros = DBNull.Value;
-			int recsOut;
-			Assert.Equal("fila1", kgnEjpla.AS_GetRecords("clientes", -1, out recsOut, 0, "", ref parametros, ref ownerData));
+			Assert.Equal("fila1", GetRecords("clientes"));
 			Restart();
 			Assert.Equal(0, kgnEjpla.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
 			// One login of this test, one for each reconnect, and this one.
@@ -152,10 +158,7 @@ namespace KGnEjplaBD.Tests
 			Assert.Equal(1, Login("", out dataOut, out error));
 
 			Restart();
-			object parametros = DBNull.Value;
-			object ownerData = null;
-			int recsOut;
-			var ex = Assert.Throws<COMException>(() => kgnEjpla.AS_GetRecords("clientes", -1, out recsOut, 0, "", ref parametros, ref ownerData));
+			var ex = Assert.Throws<COMException>(() => GetRecords("clientes"));
 			Assert.Equal("Usuario no autorizado", ex.Message);
 		}
 
