@@ -597,8 +597,12 @@ namespace KGnEjplaBD
 			g_valueA = valueA;
 			g_valueB = valueB;
 
-			// Replaces the channel reference without closing the previous one.
+			// The previous channel, often faulted after a dropped connection, is aborted once the
+			// new one stands, so its connection is released.
+			var anterior = (IClientChannel)com;
 			com = new ServiceWrapper<ServiceReference.IKGnEjplaWCF>(valueA, valueB).Channel;
+			if (anterior != null)
+				anterior.Abort();
 		}
 		#endregion
 
