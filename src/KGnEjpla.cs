@@ -89,7 +89,7 @@ namespace KGnEjplaBD
 				Params = "";
 
 			object[] MyParams;
-			if (Params is object[] && !(Params is System.DBNull))
+			if (Params is object[])
 				MyParams = (object[])Params;
 			else
 			{
