@@ -428,8 +428,7 @@ namespace KGnEjplaBD
 			{
 				var dataIn = (object[])pDataIN;
 
-				int valor = com.GenerarRMT(dataIn);
-				return valor;
+				return com.GenerarRMT(dataIn);
 			}
 			catch (FaultException ex)
 			{
